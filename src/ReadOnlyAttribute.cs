@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/*
+    Tool to make Inspector Read-only
+*/
+public class ReadOnlyAttribute : PropertyAttribute { }
