@@ -56,11 +56,8 @@ public class GlobalStatsManager : MonoBehaviour
         saveStats.LoadData();
     }
 
-    /// <summary>
-    /// Empty body: calling it saves nothing, so per-sortie counters are not persisted by this
-    /// method.
-    /// </summary>
     public void SaveSortieData()
     {
+        saveStats.SaveSortieData();
     }
 }

@@ -69,6 +69,7 @@ public class ObjectiveManager : MonoBehaviour
         {
             statsManager.SortiesComplete++;
             statsManager.SaveData();
+            statsManager.SaveSortieData();
             // The flag is set inside the coroutine on its first step, which runs right away, so
             // this block fires only once.
             StartCoroutine(ExitSequence());

@@ -20,6 +20,15 @@ public class SaveStats : MonoBehaviour
         public int i_SortiesComplete;
     }
 
+    [System.Serializable]
+    public class SortieStats
+    {
+        public int i_EnemiesKilled;
+        public int i_ObjectsDestroyed;
+        public int i_PlayerDeaths;
+        public int i_SecretsFound;
+    }
+
     private void Start()
     {
         if (statsManager == null) statsManager = FindObjectOfType<GlobalStatsManager>();
@@ -59,6 +68,17 @@ public class SaveStats : MonoBehaviour
     }
     public void SaveSortieData()
     {
+        SortieStats sortieStats = new()
+        {
+            i_EnemiesKilled = statsManager.EnemiesKilledCurrentSortie,
+            i_ObjectsDestroyed = statsManager.ObjectsDestroyedCurrentSortie,
+            i_PlayerDeaths = statsManager.PlayerDeathsCurrentSortie,
+            i_SecretsFound = statsManager.SecretsFoundCurrentSortie
+        };
 
+        string jsonString = JsonUtility.ToJson(sortieStats);
+        File.WriteAllText("Data/sortieStats.json", jsonString);
+
+        if (toggleDebugLog) Debug.Log("Saved!");
     }
 }
