@@ -82,5 +82,17 @@ public abstract class Game : IDisposable
         Run($"Move {way.x / distance} {way.z / distance}", $"Wait {distance / 10}", "Move 0 0", "Wait 0.05");
     }
 
+    /// <summary>
+    /// Points at the target and fires bursts of the primary weapon until it is down.
+    /// </summary>
+    protected static void FireAt(Transform target, Func<bool> down)
+    {
+        for (int i = 0; i < 40 && !down(); i++)
+        {
+            Point(target.position - new Vector3(0, 1, 0));
+            Run("Wait 0.05", "FireRight 1", "Wait 0.05", "FireRight 0", "Wait 0.5");
+        }
+    }
+
     protected static string Saved(string file) => File.ReadAllText(Path.Combine("Data", file));
 }

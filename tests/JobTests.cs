@@ -22,4 +22,181 @@ public class JobTests : Game
         Assert.Equal(5, Find<GlobalStatsManager>().EnemiesKilled);
         Assert.Equal(1, Find<GlobalStatsManager>().SortiesComplete);
     }
+
+    [Fact]
+    public void MovingGoesAtBaseSpeedAndABoostIsFasterThenRefillsTheBar()
+    {
+        StartSortie();
+        Run("Move 0 1", "Wait 0.5");
+        Assert.Equal(5, PlayerPosition.z, 0.3f);
+        Assert.EndsWith("text \"10.0 m/s\"", Shown("Speed"));
+
+        Run("Boost 1", "Wait 0.1", "Boost 0");
+        Assert.EndsWith("text \"50.0 m/s\"", Shown("Speed"));
+        Run("Wait 0.4");
+        Assert.EndsWith("text \"10.0 m/s\"", Shown("Speed"));
+        Assert.Equal(5 + 0.1f * 50 + 0.2f * 50 + 0.2f * 10, PlayerPosition.z, 0.5f);
+        Assert.EndsWith("value 0.17", Shown("Boost Bar"));
+        Run("Wait 2.6");
+        Assert.EndsWith("value 1.00", Shown("Boost Bar"));
+    }
+
+    [Fact]
+    public void FiringTheBurstGunSendsThreeBulletsFlatToTheAimPointThatHideAfterEightSeconds()
+    {
+        StartSortie();
+        Point(new Vector3(-5, 0, 5));
+        Run("Wait 0.1");
+        Assert.Equal(new Vector3(-5, 1, 5), Named("Aim Point").transform.position);
+        Assert.True(Vector3.Distance(Named("Player Model").transform.forward, new Vector3(-1, 0, 1).normalized) < 0.01f);
+
+        Run("FireRight 1", "Wait 0.2", "FireRight 0");
+        Assert.EndsWith("text \"57/60\"", Shown("Right Weapon"));
+        Transform bullets = Named("Bullets").transform;
+        int flying = 0;
+        for (int i = 0; i < bullets.childCount; i++)
+        {
+            if (!bullets.GetChild(i).gameObject.activeSelf) continue;
+            flying++;
+            Assert.Equal(1, bullets.GetChild(i).position.y);
+            Assert.True(bullets.GetChild(i).position.x < 0);
+        }
+        Assert.Equal(3, flying);
+        Run("Wait 8");
+        Assert.Null(Shown("Bullet(Clone)"));
+    }
+
+    [Fact]
+    public void AMissileClimbsToHeightTenThenDivesAndItsBlastDamagesByFalloff()
+    {
+        StartSortie();
+        Point(new Vector3(8, 0, 15));
+        Run("Wait 0.1", "FireLeft 1", "Wait 0.05", "FireLeft 0");
+        Assert.EndsWith("text \"7/8\"", Shown("Left Weapon"));
+        float highest = 0;
+        for (int i = 0; i < 90; i++)
+        {
+            Run("Wait 0.0166667");
+            if (Named("Bullets").transform.GetChild(0).gameObject.activeSelf) highest = System.Math.Max(highest, Named("Bullets").transform.GetChild(0).position.y);
+        }
+        Assert.Equal(10, highest, 0.01f);
+        Assert.Equal(300 - 150 * 0.75f, Find<ObjectHealth>().Health, 1f);
+    }
+
+    [Fact]
+    public void AnEnemyNoticesChasesAndShootsThePlayerThenDiesDropsAndVanishes()
+    {
+        StartSortie();
+        Transform enemy = Named("MT-1").transform;
+        Run("Wait 1");
+        Assert.Equal(new Vector3(-10, 1, 25), enemy.position);
+
+        WalkTo(0, 8);
+        Run("Wait 3");
+        Assert.True(Vector3.Distance(enemy.position, new Vector3(-10, 1, 25)) > 5);
+        Assert.True(Find<PlayerMovementInitial>().armourPoints < 1000);
+
+        FireAt(enemy, () => Shown("AP Repair Kit(Clone)") != null);
+        Assert.Equal(6, Find<GlobalStatsManager>().EnemiesKilled);
+        Assert.Contains("\"i_EnemiesKilled\":6", Saved("globalStats.json"));
+        Assert.NotNull(Shown("AP Repair Kit(Clone)"));
+        Assert.NotNull(Shown("MT-1"));
+        Run("Wait 10");
+        Assert.Null(Shown("MT-1"));
+    }
+
+    [Fact]
+    public void HitsTakeArmourTheBarsAndDamageNumberShowItAndDeathShowsTheDeathScreen()
+    {
+        StartSortie();
+        WalkTo(0, -21);
+        for (int i = 0; i < 300 && Shown("AP").EndsWith("\"1000/1000\""); i++) Run("Wait 0.0166667");
+
+        Assert.EndsWith("text \"700/1000\"", Shown("AP"));
+        Assert.EndsWith("text \"-300\"", Shown("Damage Text"));
+        Assert.EndsWith("value 0.70", Shown("AP Value"));
+        Assert.EndsWith("value 1.00", Shown("AP Damage"));
+        Run("Wait 1.5");
+        Assert.DoesNotContain("text", Shown("Damage Text"));
+        Assert.InRange(float.Parse(Shown("AP Damage").Split(' ')[^1]), 0.71f, 0.99f);
+        Run("Wait 0.6");
+        Assert.EndsWith("value 0.70", Shown("AP Damage"));
+
+        Find<PlayerMovementInitial>().armourPoints = 10;
+        WalkTo(-4, 10);
+        for (int i = 0; i < 300 && Find<PlayerMovementInitial>().GetAlive(); i++) Run("Wait 0.0166667");
+        Assert.Contains("\"i_PlayerDeaths\":4", Saved("globalStats.json"));
+        Assert.EndsWith("value 0.00", Shown("AP Value"));
+        Assert.Null(Shown("Death Screen"));
+        Run("Wait 3.1");
+        Assert.NotNull(Shown("Death Screen"));
+        Assert.Contains("cursor None visible True", Program.Screen());
+    }
+
+    [Fact]
+    public void ADestroyedObjectIsCountedSavedDropsAnItemAndGoesAfterThreeSeconds()
+    {
+        StartSortie();
+        ObjectHealth generator = Find<ObjectHealth>();
+        FireAt(generator.transform, () => generator.Health <= 0);
+
+        Assert.Contains("\"i_ObjectsDestroyed\":5", Saved("globalStats.json"));
+        Assert.NotNull(Shown("Primary Ammo Pack(Clone)"));
+        Assert.False(generator.transform.GetChild(0).gameObject.activeSelf);
+        Run("Wait 3");
+        Assert.Null(Shown("Generator"));
+    }
+
+    [Fact]
+    public void AnAmmunitionPackDroppedOnDeathSpinsBobsAndRefillsTheGunItTouches()
+    {
+        StartSortie();
+        Run("FireRight 1", "Wait 0.6", "FireRight 0", "Wait 0.1", "FireRight 1", "Wait 0.2", "FireRight 0");
+        Assert.EndsWith("text \"54/60\"", Shown("Right Weapon"));
+        Find<ObjectHealth>().DoDamage(300);
+        Run("Wait 0.1");
+        Transform pack = Named("Primary Ammo Pack(Clone)").transform;
+        Vector3 before = pack.position, forward = pack.forward;
+        Run("Wait 0.2");
+        Assert.NotEqual(before.y, pack.position.y);
+        Assert.NotEqual(forward, pack.forward);
+
+        WalkTo(8, 13.2f);
+        Assert.EndsWith("text \"60/60\"", Shown("Right Weapon"));
+        Assert.Null(Shown("Primary Ammo Pack(Clone)"));
+    }
+
+    [Fact]
+    public void TheObjectivesRunInOrderToSortieCompleteWhichSavesTheSortieAndReturnsToTheMenu()
+    {
+        StartSortie();
+        WalkTo(0, 9.5f);
+        Assert.EndsWith("text \"Destroy objective\\n\\t0 / 1\"", Shown("Objective"));
+
+        ObjectHealth generator = Find<ObjectHealth>();
+        FireAt(generator.transform, () => generator.Health <= 0);
+        Run("Wait 0.1");
+        Assert.EndsWith("text \"Destroy Enemy Crafts\\n\\t0 / 2\"", Shown("Objective"));
+
+        foreach (string name in new[] { "MT-1", "MT-2" })
+        {
+            EnemyBehaviour enemy = Named(name).GetComponent<EnemyBehaviour>();
+            FireAt(enemy.transform, () => enemy.armourPoints <= 0);
+        }
+        Run("Wait 0.1");
+        Assert.EndsWith("text \"Interact with objective\"", Shown("Objective"));
+
+        WalkTo(-8, 5);
+        Run("Activate 1", "Wait 0.1", "Activate 0", "Wait 3");
+        Assert.StartsWith("Objective (0.0, 0.0, 0.0) text \"Wait for time", Shown("Objective"));
+        Run("Wait 5");
+        Assert.EndsWith("text \"Reach Objective\\n\\t20\"", Shown("Objective"));
+
+        WalkTo(0, -11.2f);
+        Assert.EndsWith("text \"Sortie complete\"", Shown("Objective"));
+        Assert.Equal("{\"i_EnemiesKilled\":2,\"i_ObjectsDestroyed\":1,\"i_PlayerDeaths\":0,\"i_SecretsFound\":0}", Saved("sortieStats.json"));
+        Assert.Contains("\"i_SortiesComplete\":2", Saved("globalStats.json"));
+        Run("Wait 6");
+        Assert.StartsWith("scene 000 MainMenu", Program.Screen());
+    }
 }
