@@ -94,5 +94,18 @@ public abstract class Game : IDisposable
         }
     }
 
+    /// <summary>
+    /// Moves the objectives on as their own events do, until the given one is current.
+    /// </summary>
+    protected static void SkipToObjective(int index)
+    {
+        ObjectiveManager manager = Find<ObjectiveManager>();
+        while (manager.objectives.IndexOf(manager.GetCurrentObjective()) < index)
+        {
+            manager.ProgressToNextObjective();
+            Run("Wait 0.05");
+        }
+    }
+
     protected static string Saved(string file) => File.ReadAllText(Path.Combine("Data", file));
 }

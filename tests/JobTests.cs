@@ -199,4 +199,93 @@ public class JobTests : Game
         Run("Wait 6");
         Assert.StartsWith("scene 000 MainMenu", Program.Screen());
     }
+
+    [Fact]
+    public void AnInteractibleShowsItsPromptOverItselfAndActivatingItOnceStartsItsTimedEvent()
+    {
+        StartSortie();
+        SkipToObjective(3);
+        WalkTo(-8, 5);
+        Vector3 screen = Camera.main.WorldToScreenPoint(Named("Terminal").transform.position);
+        Assert.Equal($"Prompt ({screen.x:0.0}, {screen.y:0.0}, {screen.z:0.0}) text \"Press E\"", Shown("Prompt"));
+        WalkTo(-8, 0);
+        Assert.Null(Shown("Prompt"));
+        WalkTo(-8, 5);
+        Assert.NotNull(Shown("Prompt"));
+
+        Run("Activate 1", "Wait 0.1", "Activate 0", "Wait 0.1", "Activate 1", "Wait 0.1", "Activate 0", "Wait 3");
+        Assert.StartsWith("Objective (0.0, 0.0, 0.0) text \"Wait for time\\n\\t4.", Shown("Objective"));
+        Assert.True(Vector3.Distance(Named("Label").transform.forward, Camera.main.transform.forward) < 0.001f);
+    }
+
+    [Fact]
+    public void ASecretIsCountedOnceSavedAndHiddenOnTheFirstTouch()
+    {
+        StartSortie();
+        WalkTo(14.2f, 0);
+        Assert.Null(Shown("Secret"));
+        Assert.Equal(3, Find<GlobalStatsManager>().SecretsFound);
+        Assert.Equal(1, Find<GlobalStatsManager>().SecretsFoundCurrentSortie);
+        Assert.Contains("\"i_SecretsFound\":3", Saved("globalStats.json"));
+    }
+
+    [Fact]
+    public void TheHudMarksEachTargetOfTheCurrentObjectiveAndTheCameraFollowsThePlayer()
+    {
+        StartSortie();
+        Vector3 reach = Camera.main.WorldToScreenPoint(new Vector3(0, 1, 10));
+        Assert.Equal($"Waypoint(Clone) ({reach.x:0.0}, {reach.y:0.0}, {reach.z:0.0}) sprite onscreen rotation 0.0", Shown("Waypoint(Clone)"));
+
+        SkipToObjective(2);
+        Assert.Equal(2, Named("Waypoints").transform.childCount);
+
+        SkipToObjective(5);
+        Assert.StartsWith("Waypoint(Clone) (960.0, 64.0, ", Shown("Waypoint(Clone)"));
+        Assert.EndsWith("sprite offscreen rotation 270.0", Shown("Waypoint(Clone)"));
+
+        Run("Mouse 100 200", "Move 1 0", "Wait 0.5", "Move 0 0", "Wait 3");
+        Assert.Equal("Main Camera (5.0, 21.0, -11.5)", Shown("Main Camera"));
+        Assert.Equal(new Vector2(100, 200), Find<ReportMousePosition>().mousePosition);
+    }
+
+    [Fact]
+    public void PauseStopsTimeAndFreesTheCursorAndTheButtonsResumeRestartAndQuit()
+    {
+        StartSortie();
+        Run("Pause 1", "Pause 0", "Move 0 1", "Wait 1");
+        Assert.NotNull(Shown("Pause Menu"));
+        Assert.Contains("timeScale 0 | cursor None visible True", Program.Screen());
+        Assert.Equal(new Vector3(0, 1, 0), PlayerPosition);
+
+        Run("Pause 1", "Pause 0", "Wait 0.5");
+        Assert.Null(Shown("Pause Menu"));
+        Assert.Contains("timeScale 1 | cursor Locked visible False", Program.Screen());
+        Assert.Equal(5, PlayerPosition.z, 0.3f);
+
+        Run("Pause 1", "Pause 0", "Click Resume", "Wait 0.1");
+        Assert.Null(Shown("Pause Menu"));
+        Run("Pause 1", "Pause 0", "Click Restart", "Wait 0.1");
+        Assert.Contains("timeScale 1", Program.Screen());
+        Assert.Equal(0, PlayerPosition.z, 0.3f);
+
+        Run("Click QuitToMenu", "Wait 0.1");
+        Assert.StartsWith("scene 000 MainMenu", Program.Screen());
+        Run("Click QuitGame");
+        Assert.True(Application.quitRequested);
+    }
+
+    [Fact]
+    public void CareerTotalsAreSavedOnAnEventAndLoadedAtTheNextSortiesStart()
+    {
+        StartSortie();
+        WalkTo(14.2f, 0);
+        Assert.Equal(SeededStats.Replace("\"i_SecretsFound\":2", "\"i_SecretsFound\":3"), Saved("globalStats.json"));
+
+        File.WriteAllText("Data/globalStats.json", SeededStats.Replace("\"i_PlayerDeaths\":3", "\"i_PlayerDeaths\":9"));
+        Run("Click Restart", "Wait 0.1");
+        GlobalStatsManager stats = Find<GlobalStatsManager>();
+        Assert.Equal(9, stats.PlayerDeaths);
+        Assert.Equal(2, stats.SecretsFound);
+        Assert.Equal(0, stats.SecretsFoundCurrentSortie);
+    }
 }
