@@ -191,11 +191,11 @@ namespace UnityEngine
 
         /// <summary>
         /// Awakes the behaviours of an object and its children that are now active and never had
-        /// Awake.
+        /// Awake; while a scene is being built, that waits until it is whole.
         /// </summary>
         internal static void AwakeTree(GameObject obj)
         {
-            if (!InScene(obj)) return;
+            if (building || !InScene(obj)) return;
             foreach (Component component in obj.components.ToArray())
             {
                 if (component is MonoBehaviour behaviour && !component.destroyed) Awake(behaviour);
@@ -349,7 +349,7 @@ namespace UnityEngine
             copy.transform.SetParent(parent, false);
             copy.transform.localPosition = localPosition;
             copy.transform.localRotation = localRotation;
-            if (!building) AwakeTree(copy);
+            AwakeTree(copy);
             return copy;
         }
 

@@ -248,7 +248,7 @@ namespace UnityEngine
         private static readonly System.Random generator = new System.Random();
 
         /// <summary>
-        /// A value from min to max, both included.
+        /// A value from min up to max.
         /// </summary>
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)generator.NextDouble() * (maxInclusive - minInclusive);
 
