@@ -334,10 +334,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies an object with its children and components into the loaded scene. Serialized
-        /// fields are copied, and references into the copied hierarchy point at the copy.
+        /// Copies an object with its children and components into the loaded scene, keeping its
+        /// local pose under the new parent. Serialized fields are copied, and references into the
+        /// copied hierarchy point at the copy.
         /// </summary>
-        internal static GameObject Copy(GameObject original, Transform parent, Vector3 localPosition, Quaternion localRotation)
+        internal static GameObject Copy(GameObject original, Transform parent)
         {
             Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
             GameObject copy = Clone(original, copies);
@@ -347,8 +348,6 @@ namespace UnityEngine
                 if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, copies);
             }
             copy.transform.SetParent(parent, false);
-            copy.transform.localPosition = localPosition;
-            copy.transform.localRotation = localRotation;
             AwakeTree(copy);
             return copy;
         }

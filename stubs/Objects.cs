@@ -33,11 +33,11 @@ namespace UnityEngine
         /// <summary>
         /// Copies the object with its children and components into the loaded scene.
         /// </summary>
-        public static GameObject Instantiate(GameObject original) => Engine.Copy(original, null, original.transform.localPosition, original.transform.localRotation);
-        public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Copy(original, parent, original.transform.localPosition, original.transform.localRotation);
+        public static GameObject Instantiate(GameObject original) => Engine.Copy(original, null);
+        public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Copy(original, parent);
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent)
         {
-            GameObject copy = Engine.Copy(original, parent, original.transform.localPosition, original.transform.localRotation);
+            GameObject copy = Engine.Copy(original, parent);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             return copy;

@@ -47,8 +47,7 @@ public abstract class Game : IDisposable
 
     protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-    protected static GameObject Named(string name) => Find<Transform>() is null ? null
-        : SearchIn(UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(o => o.transform).ToArray(), name);
+    protected static GameObject Named(string name) => SearchIn(UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects().Select(o => o.transform).ToArray(), name);
 
     private static GameObject SearchIn(Transform[] transforms, string name)
     {
