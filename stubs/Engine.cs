@@ -74,15 +74,9 @@ namespace UnityEngine
 
             RunStarts();
             Physics.SendTriggers();
-            foreach (MonoBehaviour behaviour in Behaviours())
-            {
-                if (behaviour.started && Live(behaviour)) Send(behaviour, "Update");
-            }
+            SendToStarted("Update");
             RunCoroutines();
-            foreach (MonoBehaviour behaviour in Behaviours())
-            {
-                if (behaviour.started && Live(behaviour)) Send(behaviour, "LateUpdate");
-            }
+            SendToStarted("LateUpdate");
 
             foreach (Object obj in destroyQueue.ToArray()) Remove(obj);
             destroyQueue.Clear();
@@ -144,6 +138,25 @@ namespace UnityEngine
         private static bool Live(Behaviour behaviour) => !behaviour.destroyed && behaviour.enabled && InScene(behaviour.gameObject);
 
         private static MonoBehaviour[] Behaviours() => components.OfType<MonoBehaviour>().ToArray();
+
+        private static void SendToStarted(string message)
+        {
+            foreach (MonoBehaviour behaviour in Behaviours())
+            {
+                if (behaviour.started && Live(behaviour)) Send(behaviour, message);
+            }
+        }
+
+        /// <summary>
+        /// Sends a message with its argument to every live behaviour of an object.
+        /// </summary>
+        internal static void SendToObject(GameObject obj, string message, object arg)
+        {
+            foreach (Component component in obj.components.ToArray())
+            {
+                if (component is MonoBehaviour behaviour && Live(behaviour)) Send(behaviour, message, arg);
+            }
+        }
 
         /// <summary>
         /// Gives a component to an object, filling its null serialized fields as the engine's loader

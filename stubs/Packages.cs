@@ -72,13 +72,7 @@ namespace UnityEngine.InputSystem
         /// Sends an action with its value (a Vector2, or 1 for a press and 0 for a release) to
         /// every behaviour of this object.
         /// </summary>
-        public void Send(string actionName, object value)
-        {
-            foreach (Component component in gameObject.components.ToArray())
-            {
-                if (component is MonoBehaviour behaviour && behaviour.enabled && Engine.InScene(gameObject)) Engine.Send(behaviour, "On" + actionName, new InputValue(value));
-            }
-        }
+        public void Send(string actionName, object value) => Engine.SendToObject(gameObject, "On" + actionName, new InputValue(value));
     }
 
     public class InputValue

@@ -137,16 +137,8 @@ namespace UnityEngine
             touching.UnionWith(now);
             foreach ((string message, Collider a, Collider b) in messages)
             {
-                SendTo(a.gameObject, message, b);
-                SendTo(b.gameObject, message, a);
-            }
-        }
-
-        private static void SendTo(GameObject obj, string message, Collider other)
-        {
-            foreach (Component component in obj.components.ToArray())
-            {
-                if (component is MonoBehaviour behaviour && behaviour.enabled && !behaviour.destroyed && Engine.InScene(obj)) Engine.Send(behaviour, message, other);
+                Engine.SendToObject(a.gameObject, message, b);
+                Engine.SendToObject(b.gameObject, message, a);
             }
         }
 
