@@ -136,6 +136,7 @@ public static class Scenes
         Inspector.Get<UnityEngine.Events.UnityEvent>(interactible, "onEnter").AddListener(() => prompt.SetActive(true));
         Inspector.Get<UnityEngine.Events.UnityEvent>(interactible, "onExit").AddListener(() => prompt.SetActive(false));
         Inspector.Get<UnityEngine.Events.UnityEvent>(interactible, "onInteract").AddListener(timer.StartTimer);
+        Inspector.Get<UnityEngine.Events.UnityEvent>(interactible, "onInteract").AddListener(() => prompt.SetActive(false));
         Inspector.Get<UnityEngine.Events.UnityEvent>(timer, "runOnTimerEnd").AddListener(objectiveManager.ProgressToNextObjective);
         Add<Billboard>(Make("Label", 0, 0, 0, terminal), "cam", camera.transform);
         Inspector.Set(overlay, "uiPopup", prompt, "parentLocation", terminal.transform);

@@ -217,12 +217,9 @@ public class WaypointArrow: MonoBehaviour
         }
         private void RotateTowardsTargetPosition()
         {
-            // Overwrites targetPosition with the objective's own position, so an off-screen
-            // marker's rotation follows that objective rather than the target it was created for.
-            targetPosition = objective.transform.position;
             toPos = targetPosition;
             // Both ends are flattened to the same height so the angle depends only on the
-            // horizontal offset between the camera's followed target and the objective.
+            // horizontal offset between the camera's followed target and its target.
             toPos.y = 1f;
             fromPos = Camera.main.gameObject.GetComponent<CameraController>().Target.position;
             fromPos.y = 1f;

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -214,6 +215,7 @@ public class JobTests : Game
         Assert.NotNull(Shown("Prompt"));
 
         Run("Activate 1", "Wait 0.1", "Activate 0", "Wait 0.1", "Activate 1", "Wait 0.1", "Activate 0", "Wait 3");
+        Assert.Null(Shown("Prompt"));
         Assert.StartsWith("Objective (0.0, 0.0, 0.0) text \"Wait for time\\n\\t4.", Shown("Objective"));
         Assert.True(Vector3.Distance(Named("Label").transform.forward, Camera.main.transform.forward) < 0.001f);
     }
@@ -238,6 +240,9 @@ public class JobTests : Game
 
         SkipToObjective(2);
         Assert.Equal(2, Named("Waypoints").transform.childCount);
+        string[] toEachEnemy = new[] { "MT-1", "MT-2" }.Select(n => Named(n).transform.position - PlayerPosition)
+            .Select(d => $"sprite offscreen rotation {Mathf.Atan2(d.z, d.x) * Mathf.Rad2Deg:0.0}").ToArray();
+        Assert.Equal(toEachEnemy, Program.Screen().Split('\n').Where(l => l.Contains("Waypoint(Clone)")).Select(l => l[l.IndexOf("sprite")..]));
 
         SkipToObjective(5);
         Assert.StartsWith("Waypoint(Clone) (960.0, 64.0, ", Shown("Waypoint(Clone)"));
