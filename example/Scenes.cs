@@ -118,7 +118,7 @@ public static class Scenes
         GameObject bomb = Enemy("Bomb", 0, -30, false, "Selfexplosion", "Semiautomatic", "cooldownTriggerPull", 1f);
         Inspector.Set(bomb.GetComponent<EnemyBehaviour>(), "armourPoints", 100f, "maxAP", 100f, "awarenessRange", 10f, "targetingRange", 3f,
             "baseSpeed", 6f, "turnSpeed", 180f);
-        Add<DetonateOnDeath>(bomb, "detonationDamage", 300f, "detonationRange", 5f, "detonationDamageFalloff", Falloff());
+        Add<DetonateOnDeath>(bomb, "detonationDamage", 300f, "detonationRange", 5f, "detonationDamageFalloff", Falloff(), "layerMask", (LayerMask)1);
 
         GameObject generator = Make("Generator", 8, 1, 14);
         Add<BoxCollider>(generator, "size", new Vector3(2, 2, 2));
@@ -126,7 +126,7 @@ public static class Scenes
         ObjectHealth generatorHealth = Add<ObjectHealth>(generator, "health", 300f, "respawns", false,
             "navMeshObstacle", Add<NavMeshObstacle>(generator), "objectModel", Make("Model", 0, 0, 0, generator));
         Add<ItemDrops>(generator, "itemDrops.primaryAmmoPack", true, "itemDrops.primaryAmmoPackDropRate", 1f);
-        Add<DetonateOnDeath>(generator, "detonationDamage", 100f, "detonationRange", 5f, "detonationDamageFalloff", Falloff());
+        Add<DetonateOnDeath>(generator, "detonationDamage", 100f, "detonationRange", 5f, "detonationDamageFalloff", Falloff(), "layerMask", (LayerMask)1);
 
         GameObject terminal = Make("Terminal", -8, 1, 5);
         terminal.tag = "Objective";

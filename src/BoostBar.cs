@@ -18,6 +18,7 @@ public class BoostBar : MonoBehaviour
         // Zero is ignored, avoiding a divide by zero in Update.
         if (time == 0) { return; }
         slider.value = 0;
+        timer = 0;
         timerTime = time;
         stopTimer = false;
         activated = true;

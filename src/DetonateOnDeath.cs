@@ -59,7 +59,7 @@ public class DetonateOnDeath : MonoBehaviour
             detonationParticle.Play();
         }
 
-        int hitColliders = Physics.OverlapSphereNonAlloc(transform.position, detonationRange, colliders);
+        int hitColliders = Physics.OverlapSphereNonAlloc(transform.position, detonationRange, colliders, layerMask);
         if (hitColliders > 0)
         {
             for (int i = 0; i < hitColliders; i++)

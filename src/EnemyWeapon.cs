@@ -135,9 +135,8 @@ public class EnemyWeapon : MonoBehaviour
             Vector3 target = wpnObj.targetPosition.transform.position;
             bullet.SetActive(true);
             bullet.transform.position = wpnObj.gunBarrel.transform.position;
-            // The Euler input here is the target's world position read as angles. Flight itself
-            // uses NormalizedDirection, not the rotation.
-            bullet.transform.localRotation = Quaternion.Euler(wpnObj.targetPosition.transform.position);
+            // The bullet faces its flight, which itself uses NormalizedDirection, not the rotation.
+            bullet.transform.localRotation = Quaternion.LookRotation(target - bullet.transform.position);
 
             BulletController bulletController = bullet.GetComponent<BulletController>();
             bulletController.EnemyBullet = true;
@@ -165,7 +164,7 @@ public class EnemyWeapon : MonoBehaviour
                 StartCoroutine(TriggerPullCooldown());
             }
         }
-        else if (projectileType.Equals(EnemyProjectileType.Selfexplosion))
+        else if (projectileType.Equals(EnemyProjectileType.Selfexplosion) && isOnTriggerPullCooldown == false)
         {
             enemy.SetSpeed(enemy.Speed * movementSpeedMultiplierWhenFiring, enemy.TurnSpeed);
             StartCoroutine(SelfExplosion());
@@ -188,7 +187,7 @@ public class EnemyWeapon : MonoBehaviour
                 Vector3 target = wpnObj.targetPosition.transform.position;
                 bullet.SetActive(true);
                 bullet.transform.position = wpnObj.gunBarrel.transform.position;
-                bullet.transform.localRotation = Quaternion.Euler(wpnObj.targetPosition.transform.position);
+                bullet.transform.localRotation = Quaternion.LookRotation(target - bullet.transform.position);
 
                 BulletController bulletController = bullet.GetComponent<BulletController>();
                 bulletController.EnemyBullet = true;

@@ -42,10 +42,10 @@ public class ExplosionDoDamage
     /// </summary>
     public bool SendDamage(Collider collider, float damage, bool debug)
     {
-        if ((!collider.TryGetComponent(out PlayerMovementInitial player) &&
+        if (collider == null ||
+            (!collider.TryGetComponent(out PlayerMovementInitial player) &&
             !collider.TryGetComponent(out ObjectHealth objectHealth) &&
-            !collider.TryGetComponent(out EnemyBehaviour enemyBehaviour)) ^
-            collider == null)
+            !collider.TryGetComponent(out EnemyBehaviour enemyBehaviour)))
             return false;
 
         // Logs only colliders that passed the check above, then hands off to the plain overload.

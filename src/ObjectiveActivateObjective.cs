@@ -75,13 +75,8 @@ public class ObjectiveActivateObjective : Objective
                     multiObjectivePositions[i] = objects[i].transform.position;
                 }
 
-                // A destroyed zone counts as success for the whole objective.
-                if (objects[i] == null)
-                {
-                    success = true;
-                }
-                //if object has been interacted with, remove it from the list of objects to interact with
-                else if (objects[i].hasBeenInteractedWith)
+                //if object has been interacted with, or destroyed and so can no longer be, remove it from the list of objects to interact with
+                if (objects[i] == null || objects[i].hasBeenInteractedWith)
                 {
                     // Removing inside the forward loop shifts the next element into index i, so
                     // that element is only checked next frame.

@@ -62,12 +62,8 @@ public class ObjectiveDestroyEnemyCraft : Objective
                     multiObjectivePositions[i] = enemies[i].transform.position;
                 }
 
-                // A destroyed enemy completes the whole objective at once.
-                if (enemies[i] == null)
-                {
-                    success = true;
-                }
-                else if (enemies[i].armourPoints <= 0)
+                // A destroyed enemy counts as killed, like one at or below 0 AP.
+                if (enemies[i] == null || enemies[i].armourPoints <= 0)
                 {
                     if (ToggleDebug)
                     {

@@ -60,14 +60,10 @@ public class ObjectiveDestroyObjective : Objective
                     multiObjectivePositions[i] = objects[i].transform.position;
                 }
 
-                // A destroyed object marks the whole objective as succeeded.
-                if (objects[i] == null)
+                // A destroyed object counts as destroyed, like one at 0 health.
+                if (objects[i] == null || objects[i].Health <= 0)
                 {
-                    success = true;
-                }
-                else if(objects[i].Health <= 0)
-                {
-                    if (ToggleDebug)
+                    if (ToggleDebug && objects[i] != null)
                     {
                         Debug.Log(objects[i].name + " destroyed and removed");
                     }

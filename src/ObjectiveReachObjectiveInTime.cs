@@ -35,11 +35,10 @@ public class ObjectiveReachObjectiveInTime : Objective
 
         ObjectiveName = objname + status;
 
-        // Also entered after success stops the timer, which zeroes the timer and sets fail as
-        // well.
+        // A timer stopped by success is left as it is.
         if (timer > 0 && isTimerRunning == true)
             timer -= Time.deltaTime;
-        else
+        else if (!success)
         {
             timer = 0;
             fail = true;

@@ -84,9 +84,8 @@ public class PlayerWeapon : MonoBehaviour
             // next FireBullet gets a different one.
             firedBullet.SetActive(true);
             firedBullet.transform.position = wpnObj.gunBarrel.transform.position;
-            // The bullet's travel relies on NormalizedDirection, computed from the muzzle to the
-            // target.
-            firedBullet.transform.localRotation = Quaternion.Euler(wpnObj.target.transform.forward);
+            // The bullet faces its travel, NormalizedDirection, from the muzzle to the target.
+            firedBullet.transform.localRotation = Quaternion.LookRotation(target - firedBullet.transform.position);
 
             BulletController bulletController = firedBullet.GetComponent<BulletController>();
 
@@ -106,15 +105,15 @@ public class PlayerWeapon : MonoBehaviour
             bulletController.JustFired = true;
 
             // Update debug line
-            if (Physics.Raycast(wpnObj.gunBarrel.transform.position, target, out RaycastHit hit, 100))
+            if (Physics.Raycast(wpnObj.gunBarrel.transform.position, target - wpnObj.gunBarrel.transform.position, out RaycastHit hit, 100))
             {
                 if (toggleDebug) Debug.DrawLine(wpnObj.gunBarrel.transform.position, hit.point, Color.green, 4);
             }
             else
             {
-                if (toggleDebug) Debug.DrawLine(wpnObj.gunBarrel.transform.position, hit.point, Color.red, 4);
+                if (toggleDebug) Debug.DrawLine(wpnObj.gunBarrel.transform.position, target, Color.red, 4);
             }
-            // Only the first round is ammo-checked; burst rounds below decrement without a check.
+            // Burst rounds below stop when the ammunition runs out.
             --currentAmmunition;
             // Repeat if burst
             if (firingType == FiringType.Burst && bulletsPerBurst > 1) StartCoroutine(BurstShoot(bulletsPerBurst - 1));
@@ -130,9 +129,12 @@ public class PlayerWeapon : MonoBehaviour
     {
         Vector3 target;
         #region Fire rest of rounds in burst
-        for (int i = 0; i < rounds; i++)
+        for (int i = 0; i < rounds && currentAmmunition > 0; i++)
         {
+            // Blocks Shoot between rounds, so a new pull can't start a second burst.
+            isOnShotCooldown = true;
             yield return new WaitForSeconds(cooldownShot);
+            isOnShotCooldown = false;
 
             if (toggleDebug) Debug.Log($"{weaponName} says \"BANG!\"");
 
@@ -143,7 +145,7 @@ public class PlayerWeapon : MonoBehaviour
 
             firedBullet.SetActive(true);
             firedBullet.transform.position = wpnObj.gunBarrel.transform.position;
-            firedBullet.transform.localRotation = Quaternion.Euler(wpnObj.target.transform.forward);
+            firedBullet.transform.localRotation = Quaternion.LookRotation(target - firedBullet.transform.position);
 
             BulletController bulletController = firedBullet.GetComponent<BulletController>();
 
@@ -162,13 +164,13 @@ public class PlayerWeapon : MonoBehaviour
             bulletController.JustFired = true;
 
             // Update debug line
-            if (Physics.Raycast(wpnObj.gunBarrel.transform.position, target, out RaycastHit hit, 100))
+            if (Physics.Raycast(wpnObj.gunBarrel.transform.position, target - wpnObj.gunBarrel.transform.position, out RaycastHit hit, 100))
             {
                 if (toggleDebug) Debug.DrawLine(wpnObj.gunBarrel.transform.position, hit.point, Color.green, 4);
             }
             else
             {
-                if (toggleDebug) Debug.DrawLine(wpnObj.gunBarrel.transform.position, hit.point, Color.red, 4);
+                if (toggleDebug) Debug.DrawLine(wpnObj.gunBarrel.transform.position, target, Color.red, 4);
             }
             --currentAmmunition;
         }

@@ -121,8 +121,10 @@ public class WaypointArrow: MonoBehaviour
         {
             waypointList[i].DestroySelf();
         }
-        // Cleared after destroying so no entry still points at a destroyed object.
+        // Cleared after destroying so no entry still points at a destroyed object, and the count
+        // with it, so no positions are copied until markers are created again.
         waypointList.Clear();
+        multiObjectiveCount = 0;
     }
     /// <summary>
     /// deletes a single specified waypoint

@@ -96,15 +96,16 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, ~0);
 
         /// <summary>
-        /// Fills results with the colliders that the sphere touches, triggers too, and returns how
-        /// many it wrote.
+        /// Fills results with the colliders on a layer of layerMask that the sphere touches, triggers
+        /// too, and returns how many it wrote.
         /// </summary>
-        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results)
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = ~0)
         {
             int count = 0;
             foreach (Collider collider in Colliders())
             {
                 if (count == results.Length) break;
+                if ((layerMask & (1 << collider.gameObject.layer)) == 0) continue;
                 if (SphereTouches(collider, position, radius)) results[count++] = collider;
             }
             return count;

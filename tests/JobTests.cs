@@ -244,6 +244,18 @@ public class JobTests : Game
             .Select(d => $"sprite offscreen rotation {Mathf.Atan2(d.z, d.x) * Mathf.Rad2Deg:0.0}").ToArray();
         Assert.Equal(toEachEnemy, Program.Screen().Split('\n').Where(l => l.Contains("Waypoint(Clone)")).Select(l => l[l.IndexOf("sprite")..]));
 
+        Objective unmarked = Named("Activate Terminal").GetComponent<Objective>();
+        unmarked.hasWaypoint = false;
+        unmarked.multipleObjectives = true;
+        StringWriter errors = new StringWriter();
+        TextWriter standardError = System.Console.Error;
+        System.Console.SetError(errors);
+        SkipToObjective(3);
+        Run("Wait 0.1");
+        System.Console.SetError(standardError);
+        Assert.Null(Shown("Waypoint(Clone)"));
+        Assert.Equal("", errors.ToString());
+
         SkipToObjective(5);
         Assert.StartsWith("Waypoint(Clone) (960.0, 64.0, ", Shown("Waypoint(Clone)"));
         Assert.EndsWith("sprite offscreen rotation 270.0", Shown("Waypoint(Clone)"));

@@ -73,10 +73,12 @@ public class RuleTests : Game
         Run("FireRight 1", "Wait 1.5");
         Assert.EndsWith("text \"57/60\"", Shown("Right Weapon"));
         Run("FireRight 0", "Wait 0.6");
+        Run("FireRight 1", "Wait 0.02", "FireRight 0", "Wait 0.02", "FireRight 1", "Wait 0.02", "FireRight 0", "Wait 0.6");
+        Assert.EndsWith("text \"54/60\"", Shown("Right Weapon"));
 
         Inspector.Set(Find<PlayerMovementInitial>().primaryWeapon, "firingType", PlayerWeapon.FiringType.Automatic);
         Run("FireRight 1", "Wait 1.1", "FireRight 0");
-        Assert.EndsWith("text \"54/60\"", Shown("Right Weapon"));
+        Assert.EndsWith("text \"51/60\"", Shown("Right Weapon"));
     }
 
     [Fact]
@@ -114,19 +116,23 @@ public class RuleTests : Game
     }
 
     [Fact]
-    public void ABlastDamagesEachReceiverInRangeLessWithDistanceAndNoneBeyond()
+    public void ABlastDamagesEachReceiverInRangeOnItsLayersLessWithDistanceAndNoneBeyond()
     {
         StartSortie();
         PlayerMovementInitial player = Find<PlayerMovementInitial>();
         EnemyBehaviour near = Named("MT-1").GetComponent<EnemyBehaviour>(), far = Named("MT-2").GetComponent<EnemyBehaviour>();
+        EnemyBehaviour otherLayer = Named("Bomb").GetComponent<EnemyBehaviour>();
         player.transform.position = new Vector3(8, 1, 11.5f);
         near.transform.position = new Vector3(12, 1, 14);
+        otherLayer.transform.position = new Vector3(8, 1, 17);
+        otherLayer.gameObject.layer = 9;
 
         Find<ObjectHealth>().DoDamage(300);
         Run("Wait 0.0166667");
         Assert.Equal(950, player.armourPoints);
         Assert.Equal(380, near.armourPoints);
         Assert.Equal(400, far.armourPoints);
+        Assert.Equal(100, otherLayer.armourPoints);
     }
 
     [Fact]
@@ -146,5 +152,24 @@ public class RuleTests : Game
         Assert.True(Find<ObjectiveManager>().GetCurrentObjective().fail);
         WalkTo(0, -11.2f);
         Assert.EndsWith("text \"Reach Objective\\n\\t0.00\"", Shown("Objective"));
+    }
+
+    [Fact]
+    public void AListObjectiveCountsADestroyedTargetAsDoneAndWaitsForTheRest()
+    {
+        StartSortie();
+        Object.Destroy(Named("Generator"));
+        Run("Wait 0.1");
+        Assert.EndsWith("1 / 1", Named("Destroy Generator").GetComponent<Objective>().ObjectiveName);
+
+        SkipToObjective(2);
+        Object.Destroy(Named("MT-1"));
+        Run("Wait 0.1");
+        Assert.EndsWith("text \"Destroy Enemy Crafts\\n\\t1 / 2\"", Shown("Objective"));
+
+        SkipToObjective(3);
+        Object.Destroy(Named("Terminal"));
+        Run("Wait 0.1");
+        Assert.EndsWith("text \"Interact with objective\"", Shown("Objective"));
     }
 }
