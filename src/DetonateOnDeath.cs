@@ -16,15 +16,8 @@ public class DetonateOnDeath : MonoBehaviour
 
     private void Start()
     {
-        if (TryGetComponent(out EnemyBehaviour nmehtmp))
-        {
-            nmeh = GetComponent<EnemyBehaviour>();
-        }
-
-        if (TryGetComponent(out ObjectHealth objhtmp))
-        {
-            objh = GetComponent<ObjectHealth>();
-        }
+        TryGetComponent(out nmeh);
+        TryGetComponent(out objh);
     }
 
     private void Update()
