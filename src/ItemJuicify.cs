@@ -22,7 +22,7 @@ public class ItemJuicify : MonoBehaviour
         // PingPong over 0 to 1 scaled by bobHeight: at 2 bobs per second it rises and falls the
         // full height twice per second.
         float bobbingHeight = Mathf.PingPong(Time.time * bobsPerSecond, 1) * bobHeight;
-        gameObject.transform.position = new Vector3(initPosition.x, initPosition.y + 1 * bobbingHeight, initPosition.z);
+        gameObject.transform.position = new Vector3(initPosition.x, initPosition.y + bobbingHeight, initPosition.z);
         gameObject.transform.Rotate(0, degreesPerSecond * Time.deltaTime, 0);
     }
 }

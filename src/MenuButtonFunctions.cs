@@ -16,7 +16,7 @@ public class MenuButtonFunctions : MonoBehaviour
     private void Awake()
     {
         //check if we are in the main menu
-        bool isMainMenu = SceneManager.GetActiveScene().name == "000 MainMenu" ? true : false;
+        bool isMainMenu = SceneManager.GetActiveScene().name == "000 MainMenu";
     }
 
     public void Resume()            //unpause the game
