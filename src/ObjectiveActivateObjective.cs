@@ -65,7 +65,7 @@ public class ObjectiveActivateObjective : Objective
             firstactive = true;
         }
 
-        //at the start of each frame, check for objects being null, usually due to staticigation, which can cause the game to crash as the for loop to look thorugh all objects tries to access a null object
+        //at the start of each frame, check for objects being null, usually due to destruction, which can cause the game to crash as the for loop to look thorugh all objects tries to access a null object
         if (objects.Count > 0)
         {
             for (int i = 0; i < objects.Count; i++)
